@@ -1,4 +1,3 @@
-using Garage;
 using ParkingGame.Gameplay;
 using ParkingGame.GameConfiguration;
 using ParkingGame.Gameplay;

@@ -38,6 +38,7 @@ public class MoveCameraTargetCommand : MonoBehaviour
         button.ButtonUp += HandleButtonUp;
         button.ButtonDown += HandleButtonDown;
         button.ButtonCancel += HandleButtonUp;
+        GameManager.Instance.GameRestart += handleGameRestarted;
     }
 
     void handleGameRestarted()

@@ -27,6 +27,7 @@ public class MoveRecordingCommand : MonoBehaviour
         button.ButtonDown += HandleButtonDown;
         button.ButtonUp += HandleButtonUp;
         button.ButtonCancel += HandleButtonUp;
+        GameManager.Instance.GameRestart += handleGameRestarted;
         // The same online and remote-flag gating as MoveCameraTargetCommand applies, but only to
         // play-mode buttons.
         if (PlayWithDisableGUI)

@@ -1,5 +1,4 @@
 using ParkingGame.Gameplay;
-using ParkingGame.Gameplay.WheelTypes;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using ParkingGame.Gameplay;
-using ParkingGame.View;
 using ParkingGame.VehicleSettings;
 using UnityEngine;
 

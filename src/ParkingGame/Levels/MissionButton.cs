@@ -1,15 +1,11 @@
 using System;
 using System.Timers;
 using IAP;
-using JsonFx.Json;
 using ParkingGame.Garage;
-using ParkingGame.Quests;
 using ParkingGame.Scoring;
-using ParkingGame.Settings;
 using Settings;
 using UnityEngine;
 using ParkingGame.GameConfiguration;
-using UnityEngine.Assertions.Comparers;
 
 namespace ParkingGame.Levels
 {
@@ -273,6 +269,9 @@ namespace ParkingGame.Levels
 		    var vehicleType = GetVehicleType(levelName, (VehicleType) (-1));
             if (State == LevelState.Locked)
             {
+                previousGarageVehicle = GarageConfigDataManager.Instance.Config.CurrentVehicleType;
+                CurrencyMenus.NothingBought += HandleNothingBought;
+                CurrencyMenus.SpecificGarageVehicleBought += HandleSpecificGarageVehicleBought;
                 CurrencyMenus.OpenCommon(vehicleType);                
             }
             else

@@ -1,0 +1,6 @@
+public enum GameDifficulty
+{
+    Baby,
+    Normal,
+    Hard
+}

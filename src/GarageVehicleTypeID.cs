@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GarageVehicleTypeID : MonoBehaviour
+{
+    public VehicleType vehicleType;
+}

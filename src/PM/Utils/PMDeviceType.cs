@@ -1,0 +1,7 @@
+namespace PM.Utils
+{
+	public enum PMDeviceType
+	{
+		Unknown
+	}
+}

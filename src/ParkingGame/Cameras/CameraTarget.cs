@@ -1,0 +1,15 @@
+namespace ParkingGame.Cameras
+{
+	public enum CameraTarget
+	{
+		Vehicle,
+		Trailer,
+		SensorCenter,
+		SensorFront,
+		SensorBack,
+		SensorLeft,
+		SensorRight,
+		BusStop,
+		SensorBonnet
+	}
+}

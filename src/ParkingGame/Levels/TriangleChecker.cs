@@ -1,0 +1,12 @@
+namespace ParkingGame.Levels
+{
+	public class TriangleChecker
+	{
+		public enum TypeOfObject
+		{
+			Obstacle,
+			Cone,
+			Barrier
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace ParkingGame.Scoring
+{
+    /// <summary>
+    /// The values index MissionButton.stateParent.
+    /// </summary>
+    public enum LevelState
+    {
+        Locked,
+        notStarted,
+        Started
+    }
+}

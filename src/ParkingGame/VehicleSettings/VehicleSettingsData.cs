@@ -1,0 +1,7 @@
+namespace ParkingGame.VehicleSettings
+{
+	public class VehicleSettingsData
+	{
+		public VehicleCameraSettings CameraSettings { get; set; }
+	}
+}

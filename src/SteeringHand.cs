@@ -1,0 +1,5 @@
+public enum SteeringHand
+{
+    Left,
+    Right
+}
