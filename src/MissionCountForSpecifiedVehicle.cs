@@ -121,11 +121,11 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
                     if (levelConfig.Value.VehicleType == vehicleType)
                     {
                         var onpg = ParkingGame.Scoring.LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, vehicleType);
-                        // The level index comes from the key's last two characters, e.g. a key
+                        // The level number comes from the key's last two characters, e.g. a key
                         // ending in "07" gives 7. A key shorter than two characters is parsed
-                        // whole.
+                        // whole. Level 1's scores are the first entry.
                         var level = int.Parse(levelConfig.Key.Substring(Mathf.Max(0, levelConfig.Key.Length - 2)));
-                        if (onpg[level].LevelState != ParkingGame.Scoring.LevelState.notStarted)
+                        if (onpg[level - 1].LevelState != ParkingGame.Scoring.LevelState.notStarted)
                         {
                             Debug.LogError("================================ RESTORED IAP:" + bt + ":");
                             IAP.StoreManager.Instance.ForceUnlockFakeIAP(bt);
