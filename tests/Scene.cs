@@ -62,6 +62,12 @@ public abstract class Scene : IDisposable
         return manager;
     }
 
+    /// <summary>A collider on its own object of the named layer, for triggers.</summary>
+    protected static Collider Body(string layer)
+    {
+        return new GameObject(layer) { layer = LayerMask.NameToLayer(layer) }.AddComponent<Collider>();
+    }
+
     protected static void Click(Component button)
     {
         button.SendMessage("OnMouseDown");

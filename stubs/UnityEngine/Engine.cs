@@ -221,7 +221,6 @@ namespace UnityEngine
     /// <summary>A real HTTP GET.</summary>
     public class WWW
     {
-        static readonly HttpClient client = new HttpClient();
         readonly Task<string> request;
         string failure;
 
@@ -234,10 +233,14 @@ namespace UnityEngine
         {
             try
             {
-                var response = await client.GetAsync(url);
-                if (!response.IsSuccessStatusCode)
-                    failure = (int)response.StatusCode + " " + response.ReasonPhrase;
-                return await response.Content.ReadAsStringAsync();
+                // A client per request, so it takes HttpClient.DefaultProxy as it is now.
+                using (var client = new HttpClient())
+                {
+                    var response = await client.GetAsync(url);
+                    if (!response.IsSuccessStatusCode)
+                        failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    return await response.Content.ReadAsStringAsync();
+                }
             }
             catch (Exception e)
             {
