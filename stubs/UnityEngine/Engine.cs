@@ -183,7 +183,6 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out var v) ? (int)v : defaultValue; }
         public static void SetInt(string key, int value) { values[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out var v) ? (string)v : defaultValue; }
