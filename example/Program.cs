@@ -139,6 +139,10 @@ static class Program
         front.SendMessage("OnMouseUp");
         Console.WriteLine("  camera preset: {0}, yaw {1:F0}, distance {2:F2}", CameraSettingsManager.Instance.CurrentCameraPosition, CameraSettingsManager.Instance.CarCamera.yawAngle, CameraSettingsManager.Instance.CarCamera.distance);
 
+        var cabin = ((CameraPositionCommand[])UnityEngine.Object.FindObjectsOfType(typeof(CameraPositionCommand))).First(c => c.cameraType == CameraType.Cabin);
+        cabin.SendMessage("OnMouseDown");
+        cabin.SendMessage("OnMouseUp");
+        Console.WriteLine("  camera: {0}", CameraSettingsManager.Instance.CurrentCamType);
         Console.WriteLine("== driving into the parking spot");
         var finished = false;
         GameManager.Instance.GameFinished += () => finished = true;
