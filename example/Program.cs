@@ -71,8 +71,10 @@ static class Program
             Child(vehicle, "sensor" + position).AddComponent<CarSensor>().relativePosition = position;
         vehicle.AddComponent<Car>();
         new GameObject("GameStateRecorder", typeof(GameStateRecorder));
-        new GameObject("CarCamera", typeof(Camera), typeof(CarCameras));
-        CameraSettingsManager.Instance.RegisterCabinCam(new GameObject("CabinCamera", typeof(Camera)).GetComponent<Camera>());
+        var carCamera = new GameObject("CarCamera", typeof(Camera));
+        carCamera.SetActive(false);
+        carCamera.AddComponent<CarCameras>().cabinCamera = new GameObject("CabinCamera", typeof(Camera)).GetComponent<Camera>();
+        carCamera.SetActive(true);
         foreach (var position in new[] { RelativeCameraPosition.Back, RelativeCameraPosition.Front, RelativeCameraPosition.Left, RelativeCameraPosition.Center })
             CameraButton(position, CameraType.Outside);
         CameraButton(RelativeCameraPosition.Bonnet, CameraType.Cabin).gameObject.name = "CabinButton";

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using ParkingGame.Cameras;
 using ParkingGame.Gameplay;
@@ -37,19 +38,27 @@ public class CameraTests : Scene
         var front = CameraButton(Position.Front);
         var left = CameraButton(Position.Left);
         var cabin = CameraButton(Position.Bonnet, CameraType.Cabin);
-        CameraButton(Position.Back);
+        var back = CameraButton(Position.Back);
+        var buttons = new[] { front, left, cabin, back };
         Host.Step();
         var camera = Cameras.CarCamera;
         Assert.Equal(Position.Back, Cameras.CurrentCameraPosition);
         Assert.Equal(new[] { 0f, 8f, 20f, 15f }, new[] { camera.yawAngle, camera.distance, camera.pitchAngle, camera.distanceMax });
         Near(3.19f, camera.distanceMin);
         Assert.Equal("sensorCenter", camera.target.name);
+        Assert.Equal(new[] { back }, buttons.Where(b => b.button.State));
 
         Click(front);
         Assert.Equal(180f, camera.yawAngle);
+        Assert.Equal(new[] { front }, buttons.Where(b => b.button.State));
         Click(cabin);
         Assert.True(Cameras.CabCamera.enabled);
         Assert.False(camera.camera.enabled);
+        Assert.Equal(new[] { cabin }, buttons.Where(b => b.button.State));
+        Click(back);
+        Assert.True(camera.camera.enabled);
+        Assert.Equal(0f, camera.yawAngle);
+        Assert.Equal(new[] { back }, buttons.Where(b => b.button.State));
         Click(left);
         Assert.True(camera.camera.enabled);
         Assert.Equal(new[] { 90f, 7f, 25f }, new[] { camera.yawAngle, camera.distance, camera.pitchAngle });

@@ -56,8 +56,11 @@ public abstract class Scene : IDisposable
             sensor.transform.parent = vehicle.transform;
         }
         vehicle.AddComponent<Car>();
-        var cameras = new GameObject("cameras", typeof(Camera)).AddComponent<CarCameras>();
-        CameraSettingsManager.Instance.RegisterCabinCam(new GameObject("cabin").AddComponent<Camera>());
+        // Inactive until its fields are set, as the engine sets a scene's fields before Awake.
+        var cameras = new GameObject("cameras", typeof(Camera));
+        cameras.SetActive(false);
+        cameras.AddComponent<CarCameras>().cabinCamera = new GameObject("cabin").AddComponent<Camera>();
+        cameras.SetActive(true);
         Add<PreciseParkingFinish>().transform.position = finishAt == default(Vector3) ? new Vector3(0, 0, 20) : finishAt;
         return manager;
     }

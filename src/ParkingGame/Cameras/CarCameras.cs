@@ -4,12 +4,14 @@ namespace ParkingGame.Cameras
 {
 	/// <summary>
 	/// Outside camera orbiting its target at distance, turned by yawAngle and pitchAngle, each kept
-	/// within its limits. It moves toward that place each frame.
+	/// within its limits. It moves toward that place each frame. It registers itself and the
+	/// cabin camera with CameraSettingsManager.
 	/// </summary>
 	public class CarCameras : MonoBehaviour
 	{
 		public Transform target;
 		public Camera camera;
+		public Camera cabinCamera;
 		public float distance = 8f;
 		public float pitchAngle = 20f;
 		public float yawAngle;
@@ -26,6 +28,7 @@ namespace ParkingGame.Cameras
 				camera = GetComponent<Camera>();
 			}
 			CameraSettingsManager.Instance.RegisterCarCam(this);
+			CameraSettingsManager.Instance.RegisterCabinCam(cabinCamera);
 		}
 
 		void Update()
