@@ -59,10 +59,9 @@ static class Program
 
     static void BuildGame()
     {
-        // Scripts start in the order they were made: these subscribe before GameManager loads the level.
+        new GameObject("GameManager", typeof(GameManager));
         new GameObject("Traffic", typeof(TrafficManager));
         new GameObject("LevelName", typeof(Label), typeof(SetLevelName));
-        new GameObject("GameManager", typeof(GameManager));
         var vehicle = new GameObject("vehicle") { layer = LayerMask.NameToLayer("Vehicle") };
         vehicle.AddComponent<Renderer>().bounds = new Bounds(Vector3.zero, new Vector3(2f, 1.6f, 5f));
         vehicle.AddComponent<VehicleSize>();
@@ -133,6 +132,8 @@ static class Program
         first.SendMessage("OnMouseDown");
         first.SendMessage("OnMouseUp");
         Console.WriteLine("== game scene: {0}", Application.loadedLevelName);
+        // The scene's scripts start in the first frame; GameManager loads the level in the next.
+        Frame();
         Frame();
         Console.WriteLine("  traffic cap: {0}", TrafficManager.Instance.maxActiveCars);
         Console.WriteLine("  camera preset: {0}, distance {1:F2}..{2:F2}", CameraSettingsManager.Instance.CurrentCameraPosition, CameraSettingsManager.Instance.CarCamera.distanceMin, CameraSettingsManager.Instance.CarCamera.distanceMax);

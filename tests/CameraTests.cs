@@ -40,7 +40,7 @@ public class CameraTests : Scene
         var cabin = CameraButton(Position.Bonnet, CameraType.Cabin);
         var back = CameraButton(Position.Back);
         var buttons = new[] { front, left, cabin, back };
-        Host.Step();
+        StartScene();
         var camera = Cameras.CarCamera;
         Assert.Equal(Position.Back, Cameras.CurrentCameraPosition);
         Assert.Equal(new[] { 0f, 8f, 20f, 15f }, new[] { camera.yawAngle, camera.distance, camera.pitchAngle, camera.distanceMax });
@@ -83,7 +83,7 @@ public class CameraTests : Scene
         GameScene();
         ((Renderer)Object.FindObjectOfType(typeof(Renderer))).bounds = new Bounds(Vector3.zero, new Vector3(3f, 4f, 12f));
         CameraButton(Position.Back);
-        Host.Step();
+        StartScene();
         // The two longest half-sizes, 6 and 2, of the bus.
         Near(Mathf.Sqrt(40f) + 0.5f, Cameras.CarCamera.distanceMin);
         Assert.Equal(25f, Cameras.CarCamera.distanceMax);
@@ -97,7 +97,7 @@ public class CameraTests : Scene
     {
         GameScene();
         var left = CameraButton(Position.Left);
-        Host.Step();
+        StartScene();
         PlayerInput.Instance.ReverseSteering = reverse;
         Click(left);
         Assert.Equal(expected, Cameras.CurrentCameraPosition);
@@ -110,7 +110,7 @@ public class CameraTests : Scene
     {
         GameScene();
         var back = CameraButton(Position.Back);
-        Host.Step();
+        StartScene();
         Cameras.CarCamera.target = null;
         Cameras.SetOutsideCameraPosition(Position.Right);
         Assert.True(Cameras.IsInFreeMode());
@@ -157,7 +157,7 @@ public class CameraTests : Scene
         var manager = GameScene();
         CameraButton(Position.Back);
         var center = CameraButton(Position.Center);
-        Host.Step();
+        StartScene();
         Click(center);
         var zone = Zone();
         zone.SendMessage("OnTriggerEnter", Body("Vehicle"));
@@ -176,7 +176,7 @@ public class CameraTests : Scene
     {
         GameScene();
         CameraButton(Position.Back);
-        Host.Step();
+        StartScene();
         var zone = Zone();
         var wheels = Body("Vehicle");
         var body = Body("Vehicle");
@@ -220,7 +220,7 @@ public class CameraTests : Scene
     public void HeldNudgeMovesTheCameraTargetEachFrame()
     {
         var manager = GameScene();
-        Host.Step();
+        StartScene();
         Add<ApplicationInitialization>();
         var nudge = new GameObject("nudge", typeof(Button)).AddComponent<MoveCameraTargetCommand>();
         nudge.ButtonAxis = CameraDirectionAxis.Minus_X_Axis;
@@ -299,7 +299,7 @@ public class CameraTests : Scene
         return command;
     }
 
-    /// <summary>A level played to its 1 s limit, the vehicle driving 1 a frame: recorded z 0..8.</summary>
+    /// <summary>A level played to its 1 s limit, the vehicle driving 1 a frame: recorded z 0..9.</summary>
     static GameManager RecordedLevel()
     {
         var manager = GameScene();
@@ -307,7 +307,7 @@ public class CameraTests : Scene
         Add<GameStateRecorder>();
         Add<AudioManager>();
         Add<DragObserver>().Cam = new GameObject("drag").AddComponent<Camera>();
-        Host.Step(0.1f);
+        StartScene(0.1f);
         for (int i = 0; i < 12; i++)
         {
             manager.Vehicle.transform.position += new Vector3(0, 0, 1);
@@ -341,7 +341,7 @@ public class CameraTests : Scene
         Assert.True(Host.StepUntil(() => AudioManager.Instance.Pause, 60));
         Assert.Equal(1f, slider.Value);
         Near(recorder.recordingEndTime, manager.ElapsedTime);
-        Near(8f, manager.Vehicle.transform.position.z);
+        Near(9f, manager.Vehicle.transform.position.z);
         Assert.Equal(1000f, camera.farClipPlane);
         Assert.True(DragObserver.Instance.Cam.enabled);
     }

@@ -124,7 +124,7 @@ public class LevelTests : Scene
     static Mine MineScene(out Collider wheel, out Rigidbody body)
     {
         var manager = GameScene();
-        Host.Step();
+        StartScene();
         body = manager.Vehicle.gameObject.AddComponent<Rigidbody>();
         var axle = new GameObject("axle").transform;
         axle.parent = body.transform;
@@ -227,7 +227,7 @@ public class LevelTests : Scene
         checkpoint.transform.position = new Vector3(-10, 0, 0);
         checkpoint.requiredPrecision = 0.9f;
         Add<WaypointManager>().Waypoints.Add(checkpoint);
-        Host.Step(0.1f);
+        StartScene(0.1f);
         var bar = indicator.precisionBar.gameObject;
         var marker = indicator.requiredPrecisionIndicator;
         var gui = LayerMask.NameToLayer("GUI");
@@ -257,7 +257,7 @@ public class LevelTests : Scene
     {
         var manager = GameScene(new Vector3(0, 0, 10));
         var bar = Indicator().precisionBar;
-        Host.Step();
+        StartScene();
         manager.Vehicle.transform.position = new Vector3(0, 0, 9.5f);
         for (int i = 0; i < 30; i++)
             Host.Step(0.1f);
@@ -281,7 +281,7 @@ public class LevelTests : Scene
         texts.texts = new[] { "EXCELLENT!", "GOOD", "TRY FASTER" };
         comment.AddComponent<SetTimeComment>();
         var manager = GameScene();
-        Host.Step(1f);
+        StartScene(1f);
         var cone = Add<Obstacle>();
         cone.collisionPenalty = 8f;
         manager.Vehicle.SendMessage("OnCollisionEnter", new Collision { collider = cone.gameObject.AddComponent<Collider>() });

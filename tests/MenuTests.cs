@@ -96,11 +96,11 @@ public class MenuTests : Scene
     static Label LevelNameScene(string level)
     {
         Level.LevelName = level;
+        GameScene();
         Add<TrafficManager>().maxActiveCars = 20;
         var label = Add<Label>();
         label.gameObject.AddComponent<SetLevelName>();
-        GameScene();
-        Host.Step();
+        StartScene();
         return label;
     }
 
@@ -177,7 +177,7 @@ public class MenuTests : Scene
         Assert.Equal("menu", Application.loadedLevelName);
 
         Click(Buttons()[1]);
-        Host.Step();
+        StartScene();
         Assert.Equal("game", Application.loadedLevelName);
         Assert.Equal("level02", GameSettings.Instance.loadedLevelSettings.LevelName);
     }
@@ -243,11 +243,11 @@ public class MenuTests : Scene
     {
         Host.SetSceneBuilder(UnitySceneManager.GameSceneName, () => GameScene());
         Application.LoadLevel(UnitySceneManager.GameSceneName);
-        Host.Step();
+        StartScene();
         var manager = GameManager.Instance;
         Level.LevelName = "level03";
         LevelLoader.LoadLevel(UnitySceneManager.GameSceneName);
-        Host.Step();
+        StartScene();
         Assert.NotSame(manager, GameManager.Instance);
         Assert.Equal("Loading", MenuManager.Instance.CurrentMenu);
         Assert.Equal("level03", GameSettings.Instance.loadedLevelSettings.LevelName);
@@ -339,7 +339,7 @@ public class MenuTests : Scene
     {
         Level.LevelName = "level03";
         GameScene();
-        Host.Step();
+        StartScene();
         Level.LevelName = "level02";
         Level.GameDifficulty = GameDifficulty.Hard;
         var events = new List<string>();

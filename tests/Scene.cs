@@ -65,6 +65,13 @@ public abstract class Scene : IDisposable
         return manager;
     }
 
+    /// <summary>The frame in which the scene's scripts start, then the one in which GameManager loads the level.</summary>
+    protected static void StartScene(float deltaTime = 1 / 60f)
+    {
+        Host.Step(deltaTime);
+        Host.Step(deltaTime);
+    }
+
     /// <summary>A collider on its own object of the named layer, for triggers.</summary>
     protected static Collider Body(string layer)
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using ParkingGame.Levels;
 using ParkingGame.Waypoints;
@@ -67,8 +68,12 @@ namespace ParkingGame.Gameplay
 			}
 		}
 
-		void Start()
+		/// <summary>
+		/// The first load waits one frame, until every script of the scene has started.
+		/// </summary>
+		IEnumerator Start()
 		{
+			yield return null;
 			LoadLevel();
 		}
 
