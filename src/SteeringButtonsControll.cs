@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// The saved steering layout: which hand steers and which control type. The Set events report the
-/// saved choice once, at start; the Changed events each change after it.
+/// saved choice each frame while anything is subscribed to them, so scripts that subscribe on any
+/// visit of a scene get it; the Changed events report each change.
 /// </summary>
 public class SteeringButtonsControll : MonoBehaviourSingleton<SteeringButtonsControll>
 {
@@ -12,7 +13,7 @@ public class SteeringButtonsControll : MonoBehaviourSingleton<SteeringButtonsCon
     public event Action<SteeringHand> SteeringHandChanged;
     public event Action<int> SteeringTypeChanged;
 
-    void Start()
+    void Update()
     {
         if (SteeringHandSet != null)
         {

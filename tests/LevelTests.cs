@@ -318,17 +318,28 @@ public class LevelTests : Scene
     }
 
     [Fact]
-    public void SteeringTypeButtonsFollowEachOther()
+    public void SteeringTypeButtonsFollowEachOtherOnEveryVisit()
     {
         PlayerPrefs.SetInt("SteeringType", 2);
-        var types = Enumerable.Range(0, 3).Select(i => Layout<SetSteeringLayoutTypeCommand>("type" + i)).ToArray();
-        for (int i = 0; i < types.Length; i++)
-            types[i].typeValue = i;
+        SetSteeringLayoutTypeCommand[] types = null;
+        Host.SetSceneBuilder("options", () =>
+        {
+            types = Enumerable.Range(0, 3).Select(i => Layout<SetSteeringLayoutTypeCommand>("type" + i)).ToArray();
+            for (int i = 0; i < types.Length; i++)
+                types[i].typeValue = i;
+        });
+        Application.LoadLevel("options");
         Host.Step();
         Assert.Equal(new[] { false, false, true }, States(types));
         Click(types[0]);
         Assert.Equal(new[] { true, false, false }, States(types));
         Assert.Equal(0, PlayerPrefs.GetInt("SteeringType"));
+
+        Application.LoadLevel("options");
+        Host.Step();
+        Assert.Equal(new[] { true, false, false }, States(types));
+        Click(types[2]);
+        Assert.Equal(new[] { false, false, true }, States(types));
     }
 
     [Fact]
