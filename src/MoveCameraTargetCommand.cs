@@ -41,6 +41,20 @@ public class MoveCameraTargetCommand : MonoBehaviour
         GameManager.Instance.GameRestart += handleGameRestarted;
     }
 
+    void OnDestroy()
+    {
+        if (button != null)
+        {
+            button.ButtonUp -= HandleButtonUp;
+            button.ButtonDown -= HandleButtonDown;
+            button.ButtonCancel -= HandleButtonUp;
+        }
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.GameRestart -= handleGameRestarted;
+        }
+    }
+
     void handleGameRestarted()
     {
         StopCoroutine("MoveCoroutine");

@@ -56,11 +56,21 @@ public class MoveRecordingCommand : MonoBehaviour
             button.ButtonUp -= HandleButtonUp;
             button.ButtonCancel -= HandleButtonUp;
         }
+        if (GameManager.Instance != null)
+        {
+            GameManager.Instance.GameRestart -= handleGameRestarted;
+        }
     }
 
     void handleGameRestarted()
     {
         StopCoroutine("IncreaseValue");
+        if (PlayWithDisableGUI && running)
+        {
+            running = false;
+            CameraSettingsManager.Instance.CarCamera.camera.farClipPlane = CameraFarClipTMP;
+            DragObserver.Instance.Cam.enabled = true;
+        }
     }
 
     /// <summary>
@@ -87,10 +97,10 @@ public class MoveRecordingCommand : MonoBehaviour
             }
             StartCoroutine("ChangeValue");
         }
-        else
+        else if (!running)
         {
-            // Audio is unpaused here, and IncreaseValue stops as soon as it sees the audio paused
-            // again.
+            // A press during playback is ignored. Audio is unpaused here, and IncreaseValue stops
+            // as soon as it sees the audio paused again.
             running = true;
             if (AudioManager.Instance != null)
             { AudioManager.Instance.Pause = false; }
@@ -99,9 +109,9 @@ public class MoveRecordingCommand : MonoBehaviour
     }
 
     /// <summary>
-    /// Scrubs while held. The offset is moveSpeed × direction × real seconds since the press,
-    /// measured from the press rather than from the previous frame. Real time keeps advancing when
-    /// Time.timeScale is 0, and direction acts as a sign multiplier.
+    /// Scrubs while held. Each frame adds moveSpeed × direction × real seconds since the previous
+    /// frame. Real time keeps advancing when Time.timeScale is 0, and direction acts as a sign
+    /// multiplier.
     /// </summary>
     IEnumerator ChangeValue()
     {
@@ -110,6 +120,7 @@ public class MoveRecordingCommand : MonoBehaviour
         while (running)
         {
             GameStateRecorder.Instance.SetTime(GameManager.Instance.ElapsedTime + moveSpeed * directionVal * (Time.realtimeSinceStartup - lastTime));
+            lastTime = Time.realtimeSinceStartup;
 
             if (dragSlider != null)
             {
@@ -132,7 +143,7 @@ public class MoveRecordingCommand : MonoBehaviour
     /// <summary>
     /// Plays 0.02 s of recording per frame, regardless of frame duration. The drag camera is
     /// disabled and the far clip is raised to 400 for the run. Both are restored and audio is
-    /// paused when the loop ends normally.
+    /// paused when the loop ends.
     /// </summary>
     IEnumerator IncreaseValue()
     {
@@ -146,7 +157,8 @@ public class MoveRecordingCommand : MonoBehaviour
             // Pausing audio elsewhere ends playback immediately.
             if (AudioManager.Instance.Pause == true)
             {
-                yield break;
+                running = false;
+                break;
             }
             GameStateRecorder.Instance.SetTime(GameManager.Instance.ElapsedTime + (float)0.02f);
 

@@ -326,7 +326,10 @@ public class CameraTests : Scene
         var play = Replay(slider, true);
         var camera = Cameras.CarCamera.camera;
         scrub.SendMessage("OnMouseDown");
+        var end = manager.ElapsedTime;
         Host.Step(0.1f);
+        Host.Step(0.1f);
+        Near(end - 0.2f, manager.ElapsedTime);
         Near((manager.ElapsedTime - recorder.recordingStartTime) / (recorder.recordingEndTime - recorder.recordingStartTime), slider.Value);
         Assert.True(Host.StepUntil(() => slider.Value == 0f, 10, 0.1f));
         scrub.SendMessage("OnMouseUp");
@@ -336,6 +339,7 @@ public class CameraTests : Scene
         play.SendMessage("OnMouseDown");
         play.SendMessage("OnMouseUp");
         Host.Step(0.1f);
+        play.SendMessage("OnMouseDown");
         Assert.Equal(400f, camera.farClipPlane);
         Assert.False(DragObserver.Instance.Cam.enabled);
         Assert.True(Host.StepUntil(() => AudioManager.Instance.Pause, 60));
@@ -359,6 +363,8 @@ public class CameraTests : Scene
         var stopped = manager.ElapsedTime;
         Host.Step();
         Assert.Equal(stopped, manager.ElapsedTime);
+        Assert.Equal(1000f, Cameras.CarCamera.camera.farClipPlane);
+        Assert.True(DragObserver.Instance.Cam.enabled);
 
         // A replay left running would reach the new recording's end and pause the new level's audio.
         play.SendMessage("OnMouseDown");
@@ -366,5 +372,7 @@ public class CameraTests : Scene
         for (int i = 0; i < 3; i++)
             Host.Step();
         Assert.False(AudioManager.Instance.Pause);
+        Assert.Equal(1000f, Cameras.CarCamera.camera.farClipPlane);
+        Assert.True(DragObserver.Instance.Cam.enabled);
     }
 }

@@ -193,11 +193,13 @@ public class LevelTests : Scene
         var loads = new List<string>();
         Host.SetSceneBuilder("game_city", () => loads.Add("city"));
         Host.SetSceneBuilder("game_harbour", () => loads.Add("harbour"));
+        Host.SetSceneBuilder("game_forest", () => loads.Add("forest"));
         var car = Body("Vehicle");
         Trigger("game_city").SendMessage("OnTriggerEnter", car);
         var harbour = Trigger("game_harbour");
         harbour.SendMessage("OnTriggerEnter", car);
         harbour.SendMessage("OnTriggerEnter", car);
+        Trigger("game_forest").SendMessage("OnTriggerEnter", car);
         Host.Step();
         Host.Step();
         harbour.SendMessage("OnTriggerEnter", car);

@@ -166,12 +166,6 @@ namespace PM.Utils
 						return true;
 					case "647":
 						return true;
-					case "310":
-						return true;
-					case "609":
-						return true;
-					case "334":
-						return true;
 					case "308":
 						return true;
 					case "226":

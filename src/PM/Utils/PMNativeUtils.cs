@@ -340,7 +340,7 @@ public class PMNativeUtils : AbstractManager
 		if(instance == null)
 		{
 			go = new GameObject();
-			go.AddComponent<PMNativeUtils>();
+			instance = go.AddComponent<PMNativeUtils>();
 			GameObject.DontDestroyOnLoad(go);
 		}
 

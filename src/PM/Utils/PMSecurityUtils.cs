@@ -24,8 +24,8 @@ namespace PM.Utils
         /// </summary>
         public static bool VerifyRSADataWithSHA256(byte[] data, byte[] signature, string pubKey)
         {
-            RSACryptoServiceProvider RSA  = GetPublicKey(pubKey);
-            return RSA.VerifyData (data, "SHA256", signature);
+            using (RSACryptoServiceProvider RSA  = GetPublicKey(pubKey))
+                return RSA.VerifyData (data, "SHA256", signature);
         }
 
         /// <summary>

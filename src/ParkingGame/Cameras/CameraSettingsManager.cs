@@ -140,6 +140,7 @@ namespace ParkingGame.Cameras
 		/// </summary>
 		void InitButtonEventsForIntroCamera()
 		{
+			GameManager.Instance.VehicleLoaded -= InitButtonEventsForIntroCamera;
 			IntroCameraAnimations.Instance.IntroCameraAnimationFinished += IntroCameraAnimations_Instance_IntroCameraAnimationFinished;
 		}
 
@@ -411,7 +412,7 @@ namespace ParkingGame.Cameras
 		public Transform SelectCameraTarget(CameraTarget camTarget)
 		{
 			var transform = GameManager.Instance.Vehicle.transform;
-			var sensors = GameManager.Instance.Vehicle.Sensors;
+			var sensors = GameManager.Instance.Vehicle.Sensors ?? new CarSensor[0];
 			switch (camTarget)
 			{
 				case CameraTarget.Trailer:

@@ -18,7 +18,10 @@ namespace ParkingGame.Levels
 
         int vehicleLayer;
 
-        private AsyncOperation loadingOperation = null;
+        /// <summary>
+        /// Static, so a load started by any trigger holds back the others until it is done.
+        /// </summary>
+        private static AsyncOperation loadingOperation = null;
 
         private IEnumerator loadingCoroutine = null;
 
@@ -36,7 +39,7 @@ namespace ParkingGame.Levels
                 // starts while a load is already running.
                 if (((!string.IsNullOrEmpty(lastLoadedLevel) && levelToLoad != lastLoadedLevel) ||
                     (string.IsNullOrEmpty(lastLoadedLevel) && ("game_" + GameSettings.Instance.levelSettings.SceneryName) != levelToLoad))
-                    && loadingOperation == null)
+                    && (loadingOperation == null || loadingOperation.isDone))
                 {
                     loadingCoroutine = LoadLevelAdditiveAsync();
                     StartCoroutine(loadingCoroutine);

@@ -48,6 +48,7 @@ namespace ParkingGame.Levels
             {
                 ParkingGame.Gameplay.GameManager.Instance.VehicleLoaded -= Init;
                 ParkingGame.Gameplay.GameManager.Instance.LevelLoaded -= InitCheckpoints;
+                ParkingGame.Gameplay.GameManager.Instance.GameFinished -= HandleGameFinished;
             }
         }
 
@@ -83,6 +84,7 @@ namespace ParkingGame.Levels
             if (ParkingGame.Gameplay.GameManager.Instance.FinishMonitor is PreciseParkingFinish)
             {
                 preciseParkingFinish = ParkingGame.Gameplay.GameManager.Instance.FinishMonitor as PreciseParkingFinish;
+                ParkingGame.Gameplay.GameManager.Instance.GameFinished -= HandleGameFinished;
                 ParkingGame.Gameplay.GameManager.Instance.GameFinished += HandleGameFinished;
                 currentParkingPoint = preciseParkingFinish;
                 HandleLevelLoaded();

@@ -34,7 +34,9 @@ namespace ParkingGame.Levels.Mines
 			{
 				// Looks for the Rigidbody two levels above the touching collider, and falls back
 				// to the collider's own.
-				var rigidbody = other.transform.parent.transform.parent.GetComponent<Rigidbody>();
+				Rigidbody rigidbody = null;
+				if (other.transform.parent != null && other.transform.parent.parent != null)
+					rigidbody = other.transform.parent.transform.parent.GetComponent<Rigidbody>();
 				if(rigidbody == null)
 					rigidbody = other.GetComponent<Rigidbody>();
 				if(rigidbody != null)
