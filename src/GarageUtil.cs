@@ -1,6 +1,5 @@
 using ParkingGame.Gameplay;
 using ParkingGame.GameConfiguration;
-using ParkingGame.Gameplay;
 using Settings;
 using UnityEngine;
 using System.Collections.Generic;

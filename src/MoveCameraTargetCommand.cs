@@ -13,7 +13,6 @@ public class MoveCameraTargetCommand : MonoBehaviour
 
     private float lastTime;
     private Vector3 tmpPosition;
-    private Vector3 tmp;
 
     /// <summary>
     /// Once initialization has finished, the button is hidden when offline. Otherwise it is shown

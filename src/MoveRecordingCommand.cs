@@ -155,12 +155,12 @@ public class MoveRecordingCommand : MonoBehaviour
         while (running)
         {
             // Pausing audio elsewhere ends playback immediately.
-            if (AudioManager.Instance.Pause == true)
+            if (AudioManager.Instance.Pause)
             {
                 running = false;
                 break;
             }
-            GameStateRecorder.Instance.SetTime(GameManager.Instance.ElapsedTime + (float)0.02f);
+            GameStateRecorder.Instance.SetTime(GameManager.Instance.ElapsedTime + 0.02f);
 
             if (dragSlider != null)
             {

@@ -24,9 +24,8 @@ namespace PM.Utils {
 		/// <param name="message">Message.</param>
 		public static void Log(string message)
 		{
-			// Overloads without a level log only while the configured LogLevel's numeric value is
-			// 1 or below.
-			if (DEBUG && ((int)LogLevel <= 1))
+			// Overloads without a level log only while the configured LogLevel is NORMAL or below.
+			if (DEBUG && LogLevel <= PMLogLevel.NORMAL)
 				UnityEngine.Debug.Log (logInfoString + message);
 		}
 
@@ -50,7 +49,7 @@ namespace PM.Utils {
 		/// <param name="scriptObject">Script object.</param>
 		public static void Log(string message, UnityEngine.Object scriptObject)
 		{
-			if (DEBUG && ((int) LogLevel <= 1))
+			if (DEBUG && LogLevel <= PMLogLevel.NORMAL)
 			{
 				// A null object drops only the type prefix; the message is still logged.
 				if (scriptObject != null)

@@ -171,7 +171,6 @@ public class PMNativeUtils : AbstractManager
 	}
 
 	public static bool IsWhatsAppAvailable() {
-			var isEditor = Application.isEditor;
 			return false;
 
 	}

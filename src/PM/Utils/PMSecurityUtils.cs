@@ -172,7 +172,7 @@ namespace PM.Utils
                 }
                 // The exponent length is a single short-form byte; for example 02 03 reads three
                 // exponent bytes.
-                int expbytes = (int)binr.ReadByte();		// should only need one byte for actual exponent data (for all useful values)
+                int expbytes = binr.ReadByte();		// should only need one byte for actual exponent data (for all useful values)
                 byte[] exponent = binr.ReadBytes(expbytes);
 
                 // ------- create RSACryptoServiceProvider instance and initialize with public key -----

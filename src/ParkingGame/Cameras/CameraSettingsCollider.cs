@@ -156,8 +156,8 @@ namespace ParkingGame.Cameras
 
 		void OnTriggerExit(Collider other)
 		{
-			var cameraLayerCheck = other.gameObject.layer == LayerMask.NameToLayer("Camera");
-			var carLayerCheck = other.gameObject.layer == LayerMask.NameToLayer("Vehicle");
+			var cameraLayerCheck = other.gameObject.layer == cameraLayer;
+			var carLayerCheck = other.gameObject.layer == vehicleLayer;
 			if(carLayerCheck)
 			{
 				carCounter--;

@@ -166,7 +166,7 @@ namespace ParkingGame.Levels
                 float barSizeX = precisionBar.transform.GetComponent<MeshFilter>().sharedMesh.bounds.size.x;
                 Vector3 position = requiredPrecisionIndicator.localPosition;
                 position.x = precisionBar.transform.localPosition.x + barSizeX * currentParkingPoint.RequiredPrecision;
-                requiredPrecisionIndicator.transform.localPosition = position;
+                requiredPrecisionIndicator.localPosition = position;
             }
         }
 

@@ -36,7 +36,7 @@ namespace ParkingGame.Levels.Mines
 				// to the collider's own.
 				Rigidbody rigidbody = null;
 				if (other.transform.parent != null && other.transform.parent.parent != null)
-					rigidbody = other.transform.parent.transform.parent.GetComponent<Rigidbody>();
+					rigidbody = other.transform.parent.parent.GetComponent<Rigidbody>();
 				if(rigidbody == null)
 					rigidbody = other.GetComponent<Rigidbody>();
 				if(rigidbody != null)
