@@ -46,7 +46,7 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
         GameSettings.Instance.levelSettings.GameModeChanged += HandleGameModeChanged; 
         GameSettings.Instance.levelSettings.GameDifficultyChanged += HandleGameDifficultyChanged;
         IAP.StoreManager.Instance.InAppPurchuaseSuccess += HandleInAppPurchuaseSuccess;
-        ParkingGame.Scoring.LevelScoreDataManager.Instance.ScoreReloadHandler += LevelStoreDataManagerCahnged;
+        ParkingGame.Scoring.LevelScoreDataManager.Instance.ScoreReloadHandler += HandleScoreReload;
 	}
 
     public void SetGarageVehicle(VehicleType vt)
@@ -87,15 +87,15 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
     {
         totalLevels = 0;
         passedLevels = 0;
-        var onpg = ParkingGame.Scoring.LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, vehicleType).ToArray();
-        var mld = GameConfigDataManager.Instance.Config.ModeConfigs[GameSettings.Instance.levelSettings.GameMode].LevelsConfig.ToArray();
-        System.Array.Sort(mld, (x,y)=>x.Key.CompareTo(y.Key));
-        for (int i = 0; i < mld.Length; i++)
+        var scores = ParkingGame.Scoring.LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, vehicleType).ToArray();
+        var levels = GameConfigDataManager.Instance.Config.ModeConfigs[GameSettings.Instance.levelSettings.GameMode].LevelsConfig.ToArray();
+        System.Array.Sort(levels, (x,y)=>x.Key.CompareTo(y.Key));
+        for (int i = 0; i < levels.Length; i++)
         {
-            if (mld[i].Value.VehicleType == vehicleType)
+            if (levels[i].Value.VehicleType == vehicleType)
             {
                 totalLevels++;
-                if (onpg[i].LevelState != ParkingGame.Scoring.LevelState.notStarted && onpg[i].StarCount>0)
+                if (scores[i].LevelState != ParkingGame.Scoring.LevelState.notStarted && scores[i].StarCount>0)
                     passedLevels++;
             }
         }
@@ -105,11 +105,11 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
     /// of GameModeOrder has been started, the IAP is unlocked locally. The view is refreshed in
     /// every case.
     /// </summary>
-    void LevelStoreDataManagerCahnged()
+    void HandleScoreReload()
     {
-        IAP.IAPItemID bt;
-        bool res = IAP.IAPStoreData.vehiclesToIAPsMap.TryGetValue(vehicleType, out bt);
-        if (res && !IAP.StoreManager.Instance.ItemOrDependenciesPurchaseCheck(bt))
+        IAP.IAPItemID vehicleIap;
+        bool hasIap = IAP.IAPStoreData.vehiclesToIAPsMap.TryGetValue(vehicleType, out vehicleIap);
+        if (hasIap && !IAP.StoreManager.Instance.ItemOrDependenciesPurchaseCheck(vehicleIap))
         {
             // Any failure here, such as a non-numeric key or an index past the score list, is
             // logged and swallowed. Refresh below still runs.
@@ -120,15 +120,15 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
                 {
                     if (levelConfig.Value.VehicleType == vehicleType)
                     {
-                        var onpg = ParkingGame.Scoring.LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, vehicleType);
+                        var scores = ParkingGame.Scoring.LevelScoreDataManager.Instance.LoadModeScores(GameSettings.Instance.levelSettings.GameMode, GameSettings.Instance.levelSettings.GameDifficulty, vehicleType);
                         // The level number comes from the key's last two characters, e.g. a key
                         // ending in "07" gives 7. A key shorter than two characters is parsed
                         // whole. Level 1's scores are the first entry.
                         var level = int.Parse(levelConfig.Key.Substring(Mathf.Max(0, levelConfig.Key.Length - 2)));
-                        if (onpg[level - 1].LevelState != ParkingGame.Scoring.LevelState.notStarted)
+                        if (scores[level - 1].LevelState != ParkingGame.Scoring.LevelState.notStarted)
                         {
-                            Debug.LogError("================================ RESTORED IAP:" + bt + ":");
-                            IAP.StoreManager.Instance.ForceUnlockFakeIAP(bt);
+                            Debug.LogError("================================ RESTORED IAP:" + vehicleIap + ":");
+                            IAP.StoreManager.Instance.ForceUnlockFakeIAP(vehicleIap);
                             break;
                         }
                     }
@@ -159,7 +159,7 @@ public class MissionCountForSpecifiedVehicle : MonoBehaviour
 
     void OnDestroy()
     {
-        ParkingGame.Scoring.LevelScoreDataManager.Instance.ScoreReloadHandler -= LevelStoreDataManagerCahnged;
+        ParkingGame.Scoring.LevelScoreDataManager.Instance.ScoreReloadHandler -= HandleScoreReload;
         IAP.StoreManager.Instance.InAppPurchuaseSuccess -= HandleInAppPurchuaseSuccess;
         GameSettings.Instance.levelSettings.GameDifficultyChanged -= HandleGameDifficultyChanged;
         GameSettings.Instance.levelSettings.GameModeChanged -= HandleGameModeChanged; 

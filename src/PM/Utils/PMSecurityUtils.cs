@@ -177,12 +177,12 @@ namespace PM.Utils
 
                 // ------- create RSACryptoServiceProvider instance and initialize with public key -----
                 RSACryptoServiceProvider RSA = new RSACryptoServiceProvider();
-                var rsAparameters = new RSAParameters
+                var rsaParameters = new RSAParameters
                 {
                     Modulus = modulus,
                     Exponent = exponent
                 };
-                RSA.ImportParameters(rsAparameters);
+                RSA.ImportParameters(rsaParameters);
                 return RSA;
             }
             finally

@@ -423,42 +423,42 @@ namespace ParkingGame.Cameras
 
 					break;
 				case CameraTarget.SensorCenter:
-					var sensor = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Center);
-					if (sensor != null)
+					var centerSensor = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Center);
+					if (centerSensor != null)
 					{
-						transform = sensor.transform;
+						transform = centerSensor.transform;
 					}
 
 					break;
 				case CameraTarget.SensorFront:
-					var sensor1 = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Front);
-					if (sensor1 != null)
+					var frontSensor = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Front);
+					if (frontSensor != null)
 					{
-						transform = sensor1.transform;
+						transform = frontSensor.transform;
 					}
 
 					break;
 				case CameraTarget.SensorBack:
-					var sensor2 = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Back);
-					if (sensor2 != null)
+					var backSensor = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Back);
+					if (backSensor != null)
 					{
-						transform = sensor2.transform;
+						transform = backSensor.transform;
 					}
 
 					break;
 				case CameraTarget.SensorLeft:
-					var sensor3 = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Left);
-					if (sensor3 != null)
+					var leftSensor = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Left);
+					if (leftSensor != null)
 					{
-						transform = sensor3.transform;
+						transform = leftSensor.transform;
 					}
 
 					break;
 				case CameraTarget.SensorRight:
-					var sensor4 = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Right);
-					if (sensor4 != null)
+					var rightSensor = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Right);
+					if (rightSensor != null)
 					{
-						transform = sensor4.transform;
+						transform = rightSensor.transform;
 					}
 
 					break;
@@ -468,10 +468,10 @@ namespace ParkingGame.Cameras
 					transform = ((BusStop)WaypointManager.Instance.ActiveWaypoint).CamPos;
 					break;
 				case CameraTarget.SensorBonnet:
-					var sensor5 = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Bonnet);
-					if (sensor5 != null)
+					var bonnetSensor = sensors.FirstOrDefault(x => x.relativePosition == RelativeCameraPosition.Bonnet);
+					if (bonnetSensor != null)
 					{
-						transform = sensor5.transform;
+						transform = bonnetSensor.transform;
 					}
 
 					break;
